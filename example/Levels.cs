@@ -159,7 +159,7 @@ public static class Levels
         {
             GameObject go = Make(names[i], ragdoll.transform, positions[i]);
             go.AddComponent<SphereCollider>().radius = radii[i];
-            go.AddComponent<Rigidbody>();
+            go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
             parts[i] = go.AddComponent<BodyPart>();
         }
         for (int i = 0; i < parts.Length - 1; i++)

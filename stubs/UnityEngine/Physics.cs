@@ -11,6 +11,9 @@ namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
+    [System.Flags]
+    public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32 }
+
     public class PhysicMaterial : Object
     {
         public float bounciness;
@@ -133,7 +136,9 @@ namespace UnityEngine
         public bool isKinematic;
         public Vector3 velocity;
         public Vector3 angularVelocity;
+        public RigidbodyConstraints constraints;
         internal Vector3 _Force;
+        internal float _FrozenZ;
         internal Vector3 _Torque;
 
         const float MaxAngularVelocity = 7f;
@@ -211,6 +216,15 @@ namespace UnityEngine
             angularVelocity += new Vector3(_Torque.x / inertia.x, _Torque.y / inertia.y, _Torque.z / inertia.z) * dt;
             _Force = Vector3.zero;
             _Torque = Vector3.zero;
+            _FrozenZ = transform.position.z;
+            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0)
+            {
+                angularVelocity.x = 0;
+            }
+            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0)
+            {
+                angularVelocity.y = 0;
+            }
             velocity *= Mathf.Max(0, 1f - drag * dt);
             angularVelocity *= Mathf.Max(0, 1f - angularDrag * dt);
             if (angularVelocity.magnitude > MaxAngularVelocity)
@@ -222,6 +236,18 @@ namespace UnityEngine
             if (angle > 0)
             {
                 transform.rotation = Quaternion.Normalize(Quaternion.AngleAxis(angle, angularVelocity) * transform.rotation);
+            }
+        }
+
+        /// <summary>Holds a body whose z position is frozen at the z it had when the step began.</summary>
+        internal void Constrain()
+        {
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+            {
+                Vector3 p = transform.position;
+                p.z = _FrozenZ;
+                transform.position = p;
+                velocity.z = 0;
             }
         }
     }
@@ -353,6 +379,7 @@ namespace UnityEngine
                 }
                 foreach (Collider body in moving)
                 {
+                    body.rigidbody.Constrain();
                     if (!body.isTrigger)
                     {
                         foreach (Collider other in solid)
@@ -365,6 +392,11 @@ namespace UnityEngine
                         }
                     }
                 }
+            }
+
+            foreach (Collider body in moving)
+            {
+                body.rigidbody.Constrain();
             }
 
             List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
