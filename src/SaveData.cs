@@ -46,9 +46,9 @@ public static class SaveData
 
 	public static int Bombs
 	{
-		// When the TMDE_BB_FULL PlayerPrefs key is 1, the getter reports 1000 whatever the stored
+		// When the BRIBEBEX_BB_FULL PlayerPrefs key is 1, the getter reports 1000 whatever the stored
 		// count. The setter still stores the value it is given.
-		get { return PlayerPrefs.GetInt("TMDE_BB_FULL", 0) == 1 ? 1000 : _Bombs; }
+		get { return PlayerPrefs.GetInt("BRIBEBEX_BB_FULL", 0) == 1 ? 1000 : _Bombs; }
 		set
 		{
 			// The setter also runs the refill timer. At or above StaticData.MaxBombs the timer is
@@ -127,8 +127,8 @@ public static class SaveData
         int climbMultiplier = 25 * (CheckpointHighScore / 500);
         int dropMultiplier = 25 * (DropHighScore / 500);
 
-        PlayerPrefs.SetInt("TMDE_BB_CLIMB_MULTIPLIER", climbMultiplier);
-        PlayerPrefs.SetInt("TMDE_BB_DROP_MULTIPLIER", dropMultiplier);
+        PlayerPrefs.SetInt("BRIBEBEX_BB_CLIMB_MULTIPLIER", climbMultiplier);
+        PlayerPrefs.SetInt("BRIBEBEX_BB_DROP_MULTIPLIER", dropMultiplier);
 
         container.Bombs = _Bombs;
         container.BombRegenerationLevel = 1;
@@ -176,8 +176,8 @@ public static class SaveData
         int climbMultiplier = 25 * (CheckpointHighScore / 500);
         int dropMultiplier = 25 * (DropHighScore / 500);
 
-        PlayerPrefs.SetInt("TMDE_BB_CLIMB_MULTIPLIER", climbMultiplier);
-        PlayerPrefs.SetInt("TMDE_BB_DROP_MULTIPLIER", dropMultiplier);
+        PlayerPrefs.SetInt("BRIBEBEX_BB_CLIMB_MULTIPLIER", climbMultiplier);
+        PlayerPrefs.SetInt("BRIBEBEX_BB_DROP_MULTIPLIER", dropMultiplier);
     }
 
     /// <summary>
