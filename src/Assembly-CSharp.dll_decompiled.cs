@@ -219,7 +219,7 @@ public class CloverPurchases : MonoBehaviour
     private static CloverPurchases ms_Instance;
     private static bool _Initialized = false;
     private static bool _BypassPurchases = false;
-    public static readonly string[] SKUS = new string[] { "full_version", "coins_1m", "coins_2m", "coins_3m" };
+    public static readonly string[] SKUS = new string[] { "full_version", "coins_1m", "coins_2m", "coins_5m" };
 
     public CloverPurchases()
     {
