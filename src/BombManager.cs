@@ -244,6 +244,8 @@ public class BombManager : MonoBehaviour {
 			}
 			break;
 			case GameMode.TIME:
+			SpawnPickup(PickupType.CHECKPOINT, 0);
+			StartCoroutine("CountDownSequence");
 			break;
 			case GameMode.CLIMB:
 			break;
@@ -2060,7 +2062,7 @@ public class BombManager : MonoBehaviour {
 				}
 			break;
 			case GameMode.TIME:
-			
+				_NumBombsTextNew._Text = _SecondsLeft.ToString() + "s";
 			break;
 			case GameMode.CLIMB:
 				if (_IsBlastingFrenzy) {
