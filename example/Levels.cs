@@ -159,7 +159,9 @@ public static class Levels
         {
             GameObject go = Make(names[i], ragdoll.transform, positions[i]);
             go.AddComponent<SphereCollider>().radius = radii[i];
-            go.AddComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
+            Rigidbody body = go.AddComponent<Rigidbody>();
+            body.constraints = RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationY;
+            body.interpolation = RigidbodyInterpolation.Extrapolate;
             parts[i] = go.AddComponent<BodyPart>();
         }
         for (int i = 0; i < parts.Length - 1; i++)

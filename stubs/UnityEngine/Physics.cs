@@ -11,6 +11,8 @@ namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
+    public enum RigidbodyInterpolation { None, Extrapolate }
+
     [System.Flags]
     public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32 }
 
@@ -137,6 +139,11 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public RigidbodyConstraints constraints;
+        /// <summary>Extrapolate: between steps the transform is moved on by the velocity, so it moves every frame.</summary>
+        public RigidbodyInterpolation interpolation;
+        internal Vector3 _StepPosition;
+        internal Vector3 _ShownPosition;
+        internal bool _Shown;
         internal Vector3 _Force;
         internal float _FrozenZ;
         internal Vector3 _Torque;
@@ -348,6 +355,48 @@ namespace UnityEngine
         {
             Rigidbody body = c.rigidbody;
             return body != null && !body.isKinematic;
+        }
+
+        static List<Rigidbody> Extrapolated()
+        {
+            List<Rigidbody> bodies = new List<Rigidbody>();
+            foreach (Component c in Host.Components)
+            {
+                Rigidbody body = c as Rigidbody;
+                if (body != null && body.interpolation == RigidbodyInterpolation.Extrapolate && Host.IsLive(body))
+                {
+                    bodies.Add(body);
+                }
+            }
+            return bodies;
+        }
+
+        /// <summary>Puts extrapolated bodies back where the last step left them, unless a script has moved them since.</summary>
+        internal static void BeginFrame()
+        {
+            foreach (Rigidbody body in Extrapolated())
+            {
+                if (body._Shown && body.transform.position == body._ShownPosition)
+                {
+                    body.transform.position = body._StepPosition;
+                }
+                body._Shown = false;
+            }
+        }
+
+        /// <summary>Moves extrapolated bodies on by the part of a step that the frame's time left over.</summary>
+        internal static void EndFrame(float leftOver)
+        {
+            foreach (Rigidbody body in Extrapolated())
+            {
+                if (!body.isKinematic)
+                {
+                    body._StepPosition = body.transform.position;
+                    body._ShownPosition = body._StepPosition + body.velocity * leftOver;
+                    body.transform.position = body._ShownPosition;
+                    body._Shown = true;
+                }
+            }
         }
 
         internal static void Simulate(float dt)
