@@ -229,12 +229,13 @@ public static class SaveData
         {
             
             SaveDataContainer objectToSerialize;
-            Stream stream = File.Open(FileName, FileMode.Open);
+            using (Stream stream = File.Open(FileName, FileMode.Open))
+            {
             BinaryFormatter bformatter = new BinaryFormatter();
             bformatter.Binder = new SaveDataBinder();
 
             objectToSerialize = (SaveDataContainer)bformatter.Deserialize(stream);
-            stream.Close();
+            }
             return objectToSerialize;
         }
         catch

@@ -101,12 +101,13 @@ public static class SaveData2
         {
 
             SaveDataContainer2 objectToSerialize;
-            Stream stream = File.Open(FileName, FileMode.Open);
+            using (Stream stream = File.Open(FileName, FileMode.Open))
+            {
             BinaryFormatter bformatter = new BinaryFormatter();
             bformatter.Binder = new SaveDataBinder();
 
             objectToSerialize = (SaveDataContainer2)bformatter.Deserialize(stream);
-            stream.Close();
+            }
             return objectToSerialize;
         }
         catch
