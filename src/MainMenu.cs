@@ -1,6 +1,7 @@
 /*
  * The menu. It signs the player in, shows the coin balance, asks the store for its products, and
- * starts a round in the mode whose button is clicked. It stands in both levels, since a round opens
+ * starts a round in the mode whose button is clicked. At Start it sets the time scale back to 1,
+ * which a round left while paused or slowed down would otherwise keep. It stands in both levels, since a round opens
  * its get-more-coins panel (a button for each coin pack) and its no-more-bombs panel (a button for
  * the full version).
  */
