@@ -77,9 +77,22 @@ public class RoundTests
         Game.Do("tap 640 250");
         Assert.Equal("0/100", Game.Text("NumBombs"));
         Game.Do("tap 640 250");
-        Assert.Equal(1, Object.FindObjectsOfType(typeof(Bomb)).Length);
+        Assert.Single(Object.FindObjectsOfType(typeof(Bomb)));
         Assert.True(Game.RunUntil(() => Game.Shown("PostGame"), 20));
         Assert.Equal("WELL DONE", Game.Text("PostGameTitle"));
+    }
+
+    [Fact]
+    public void ACheckpointRoundSpendsSavedBombsAndCannotBlastWithoutThem()
+    {
+        BombManager m = Game.Round("CheckpointButton");
+        Assert.Equal("100", Game.Text("NumBombs"));
+        SaveData.Bombs = 1;
+        Game.Do("tap 640 250");
+        Assert.Equal("0", Game.Text("NumBombs"));
+        Game.Do("tap 640 250");
+        Assert.Single(Object.FindObjectsOfType(typeof(Bomb)));
+        Assert.Equal(0, SaveData.Bombs);
     }
 
     [Fact]
