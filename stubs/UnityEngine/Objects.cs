@@ -85,7 +85,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)_Components[0]; } }
-        public GameObject gameObject { get { return this; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
@@ -265,8 +264,6 @@ namespace UnityEngine
         }
 
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public int childCount { get { return _Children.Count; } }
-        public Transform GetChild(int index) { return _Children[index]; }
 
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 

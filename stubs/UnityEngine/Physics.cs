@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force }
 
     public enum RigidbodyInterpolation { None, Extrapolate }
 
@@ -170,31 +170,11 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: _Force += force; break;
-                case ForceMode.Acceleration: _Force += force * mass; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force, ForceMode mode) { _Force += force; }
 
         public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 
-        public void AddTorque(Vector3 torque, ForceMode mode)
-        {
-            Vector3 inertia = inertiaTensor;
-            Vector3 change = new Vector3(torque.x / inertia.x, torque.y / inertia.y, torque.z / inertia.z);
-            switch (mode)
-            {
-                case ForceMode.Force: _Torque += torque; break;
-                case ForceMode.Acceleration: _Torque += Vector3.Scale(torque, inertia); break;
-                case ForceMode.Impulse: angularVelocity += change; break;
-                case ForceMode.VelocityChange: angularVelocity += torque; break;
-            }
-        }
+        public void AddTorque(Vector3 torque, ForceMode mode) { _Torque += torque; }
 
         /// <summary>A push away from the point that falls off to nothing at the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
@@ -299,8 +279,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public Collider thisCollider;
-        public Collider otherCollider;
     }
 
     public class Collision
@@ -308,9 +286,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity;
         public Collider collider;
         public ContactPoint[] contacts;
-
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Rigidbody rigidbody { get { return collider.rigidbody; } }
     }
 
     public static class Physics
@@ -531,8 +506,6 @@ namespace UnityEngine
             ContactPoint contact = new ContactPoint();
             contact.point = point;
             contact.normal = normal;
-            contact.thisCollider = body;
-            contact.otherCollider = other;
             collision.contacts = new ContactPoint[] { contact };
             return collision;
         }
@@ -544,8 +517,6 @@ namespace UnityEngine
             mirror.relativeVelocity = collision.relativeVelocity;
             ContactPoint contact = collision.contacts[0];
             contact.normal = -contact.normal;
-            contact.thisCollider = contact.otherCollider;
-            contact.otherCollider = body;
             mirror.contacts = new ContactPoint[] { contact };
             return mirror;
         }
