@@ -314,16 +314,7 @@ namespace UnityEngine
 
         static List<Collider> LiveColliders()
         {
-            List<Collider> colliders = new List<Collider>();
-            foreach (Component c in Host.Components)
-            {
-                Collider collider = c as Collider;
-                if (collider != null && collider.enabled && Host.IsLive(collider))
-                {
-                    colliders.Add(collider);
-                }
-            }
-            return colliders;
+            return Host.Live<Collider>().FindAll(c => c.enabled);
         }
 
         static bool Moves(Collider c)
@@ -334,16 +325,7 @@ namespace UnityEngine
 
         static List<Rigidbody> Extrapolated()
         {
-            List<Rigidbody> bodies = new List<Rigidbody>();
-            foreach (Component c in Host.Components)
-            {
-                Rigidbody body = c as Rigidbody;
-                if (body != null && body.interpolation == RigidbodyInterpolation.Extrapolate && Host.IsLive(body))
-                {
-                    bodies.Add(body);
-                }
-            }
-            return bodies;
+            return Host.Live<Rigidbody>().FindAll(b => b.interpolation == RigidbodyInterpolation.Extrapolate);
         }
 
         /// <summary>Puts extrapolated bodies back where the last step left them, unless a script has moved them since.</summary>
@@ -380,14 +362,7 @@ namespace UnityEngine
             List<Collider> moving = colliders.FindAll(c => Moves(c));
             List<Collider> solid = colliders.FindAll(c => !c.isTrigger && !Moves(c));
             List<Collider> triggers = colliders.FindAll(c => c.isTrigger);
-            List<CharacterJoint> joints = new List<CharacterJoint>();
-            foreach (Component c in Host.Components)
-            {
-                if (c is CharacterJoint && Host.IsLive(c))
-                {
-                    joints.Add((CharacterJoint)c);
-                }
-            }
+            List<CharacterJoint> joints = Host.Live<CharacterJoint>();
             foreach (Collider c in moving)
             {
                 c.rigidbody.Integrate(dt);

@@ -171,18 +171,7 @@ namespace UnityEngine
         /// <summary>The first enabled camera tagged MainCamera.</summary>
         public static Camera main
         {
-            get
-            {
-                foreach (Component c in Host.Components)
-                {
-                    Camera camera = c as Camera;
-                    if (camera != null && camera.enabled && camera.tag == "MainCamera" && Host.IsLive(camera))
-                    {
-                        return camera;
-                    }
-                }
-                return null;
-            }
+            get { return Host.Live<Camera>().Find(c => c.enabled && c.tag == "MainCamera"); }
         }
 
         /// <summary>The direction in the camera's space through a screen point, with a z of 1.</summary>
