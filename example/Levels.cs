@@ -11,9 +11,13 @@ public static class Levels
     /// <summary>The ragdoll's torso in the current round, or null in the menu.</summary>
     public static Transform Torso;
 
+    /// <summary>The round's arrow toward the checkpoint, or null in the menu.</summary>
+    public static GameObject Arrow;
+
     public static void Build(int level)
     {
         Torso = null;
+        Arrow = null;
         if (level == 0)
         {
             Camera gui = GuiCamera();
@@ -259,6 +263,7 @@ public static class Levels
         manager._HeightRewardLine.SetActive(false);
         manager._ArrowObject = Make("Arrow", null, Vector3.zero);
         manager._ArrowObject.SetActive(false);
+        Arrow = manager._ArrowObject;
         manager._HealthBar = Quad("HealthBar", gui.transform, new Vector3(0, 5, 10)).gameObject;
         manager._GridPlane = Quad("GridPlane", null, new Vector3(0, 0, 5)).gameObject;
         manager._GridPlane.AddComponent<SetRenderQueue>()._RenderQueue = 1000;

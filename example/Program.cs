@@ -73,7 +73,8 @@ public static class Program
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>Each active text that isn't empty as "name: text" (a line break as " / "), then the ragdoll's position.</summary>
+    /// <summary>Each active text that isn't empty as "name: text" (a line break as " / "), then the ragdoll's position and,
+    /// while the round's arrow shows, the direction it points in (minus its forward).</summary>
     static void Show()
     {
         foreach (MyDynamicFont font in UnityEngine.Object.FindObjectsOfType(typeof(MyDynamicFont)))
@@ -93,6 +94,10 @@ public static class Program
         if (Levels.Torso != null)
         {
             Console.WriteLine("ragdoll: " + Levels.Torso.position);
+        }
+        if (Levels.Arrow != null && Levels.Arrow.activeSelf)
+        {
+            Console.WriteLine("arrow: " + -(Levels.Arrow.transform.rotation * Vector3.forward));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -93,6 +94,20 @@ public class RoundTests
         Game.Do("tap 640 250");
         Assert.Single(Object.FindObjectsOfType(typeof(Bomb)));
         Assert.Equal(0, SaveData.Bombs);
+    }
+
+    [Fact]
+    public void ShowPrintsTheArrowTowardTheCheckpointOnlyWhileTheRoundHasOne()
+    {
+        Game.Round("DropButton");
+        Assert.DoesNotContain("arrow:", Game.Log(() => Game.Do("show")));
+
+        BombManager m = Game.Round("CheckpointButton");
+        Vector3 toward = (((Transform)Game.Field(m, "_ArrowTarget")).position - Torso(m)).normalized;
+        string line = Game.Log(() => Game.Do("show")).Split('\n').Single(l => l.StartsWith("arrow: "));
+        float[] arrow = line.Trim().Substring(8).TrimEnd(')').Split(", ").Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+        Assert.Equal(toward.x, arrow[0], 0.06f);
+        Assert.Equal(toward.y, arrow[1], 0.06f);
     }
 
     [Fact]
