@@ -22,14 +22,20 @@ static class Game
     /// <summary>A new player: no preferences and no save files.</summary>
     public static void NewPlayer()
     {
-        while (SaveData._IsSaving || SaveData2._IsSaving)
-        {
-            System.Threading.Thread.Sleep(1);
-        }
+        WaitForSaves();
         PlayerPrefs.DeleteAll();
         foreach (string file in Directory.GetFiles(Application.persistentDataPath, "*.sav"))
         {
             File.Delete(file);
+        }
+    }
+
+    /// <summary>Waits until the save threads have written their files.</summary>
+    public static void WaitForSaves()
+    {
+        while (SaveData._IsSaving || SaveData2._IsSaving)
+        {
+            System.Threading.Thread.Sleep(1);
         }
     }
 

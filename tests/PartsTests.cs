@@ -9,14 +9,6 @@ public class PartsTests
 {
     static string SaveFile(string name) { return Path.Combine(Application.persistentDataPath, name); }
 
-    static void WaitForSaves()
-    {
-        while (SaveData._IsSaving || SaveData2._IsSaving)
-        {
-            System.Threading.Thread.Sleep(1);
-        }
-    }
-
     [Fact]
     public void AudioManagerPlaysStopsAndMutesSoundsByName()
     {
@@ -76,7 +68,7 @@ public class PartsTests
 
         SaveData2.Hash = new Hashtable();
         SaveData2.SaveSettings();
-        WaitForSaves();
+        Game.WaitForSaves();
         File.Copy(SaveFile("sav02.sav"), SaveFile("sav01.sav"), true);
         SaveData.LoadSettings();
         Assert.Equal(-1, SaveData.DropHighScore);
@@ -114,7 +106,7 @@ public class PartsTests
         Assert.Equal(3, SaveData2.Hash["spins"]);
         Assert.Equal(new[] { 1, 2 }, (int[])SaveData2.Hash["table"]);
 
-        WaitForSaves();
+        Game.WaitForSaves();
         File.WriteAllText(SaveFile("sav02.sav"), "not a save");
         SaveData2.LoadSettings();
         Assert.Empty(SaveData2.Hash);

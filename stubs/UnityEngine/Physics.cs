@@ -404,7 +404,7 @@ namespace UnityEngine
                 foreach (Collider body in moving)
                 {
                     Vector3 point, normal;
-                    if (body != trigger && trigger.Closest(body.transform.TransformPoint(Center(body)), out point, out normal) < body.Radius
+                    if (body != trigger && trigger.Closest(Center(body), out point, out normal) < body.Radius
                         && Touch(touching, body, trigger))
                     {
                         entered.Add(new KeyValuePair<Collider, Collider>(trigger, body));
@@ -428,10 +428,11 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The collider's centre in world space.</summary>
         static Vector3 Center(Collider c)
         {
             SphereCollider sphere = c as SphereCollider;
-            return sphere != null ? sphere.center : ((BoxCollider)c).center;
+            return c.transform.TransformPoint(sphere != null ? sphere.center : ((BoxCollider)c).center);
         }
 
         /// <summary>Notes the pair as touching; true when it wasn't touching in the last step nor yet in this one.</summary>
@@ -452,7 +453,7 @@ namespace UnityEngine
         static Collision Resolve(Collider body, Collider other, Dictionary<Collider, HashSet<Collider>> touching)
         {
             Rigidbody rb = body.rigidbody;
-            Vector3 center = body.transform.TransformPoint(Center(body));
+            Vector3 center = Center(body);
             float radius = body.Radius;
             Vector3 point, normal;
             float distance = other.Closest(center, out point, out normal);
