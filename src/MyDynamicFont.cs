@@ -215,7 +215,7 @@ public class MyDynamicFont : MonoBehaviour
 
         if (_MaxLines < 1)
         {
-            _MaxLines = 0;
+            _MaxLines = 1;
         }
         else if (_MaxLines > 64)
         {
@@ -274,7 +274,11 @@ public class MyDynamicFont : MonoBehaviour
             if (_Text[characterIndex] == kNewLine)
             {
                 newLineChar = true;
-                currentLine++;
+                // Lines past _MaxLines are counted in the last line.
+                if (currentLine < _MaxLines - 1)
+                {
+                    currentLine++;
+                }
                 offsets.y -= _LineSpacing;
                 offsets.x = 0.0f;
             }

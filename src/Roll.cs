@@ -409,14 +409,16 @@ public class Roll : MonoBehaviour
 
     private RollElement GetElement(int pIndex)
     {
-        if (_ElementPool[pIndex].Count > 0)
+        if (_ElementPool[pIndex].Count == 0)
         {
             RollElement element = ((GameObject)Instantiate(_RollElementPrefabs[pIndex].gameObject)).GetComponent<RollElement>();
             element.transform.parent = transform;
             element.Initialize(pIndex);
             return element;
         }
-        return _ElementPool[pIndex].Dequeue();
+        RollElement pooled = _ElementPool[pIndex].Dequeue();
+        pooled.gameObject.SetActiveRecursively(true);
+        return pooled;
     }
 
     /// <summary>

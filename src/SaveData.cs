@@ -92,8 +92,8 @@ public static class SaveData
     /// </summary>
     private static string FileName = Application.persistentDataPath + "/sav01.sav";
     /// <summary>
-    /// Resets every value to its default and writes the file at once. The juggle score is reset in
-    /// PlayerPrefs directly.
+    /// Resets every value to its default and writes the file at once. SaveSettings writes the reset
+    /// juggle score to PlayerPrefs.
     /// </summary>
     public static void ClearSaveData()
     {
@@ -108,7 +108,7 @@ public static class SaveData
 
 		GoogleConnected = false;
 
-		PlayerPrefs.SetInt("JUGGLEHIGHSCORE", -1);
+		JuggleHighScore = -1;
 
         SaveSettings();
     }
@@ -131,7 +131,7 @@ public static class SaveData
         PlayerPrefs.SetInt("BRIBEBEX_BB_DROP_MULTIPLIER", dropMultiplier);
 
         container.Bombs = _Bombs;
-        container.BombRegenerationLevel = 1;
+        container.BombRegenerationLevel = BombRegenerationLevel;
         container.NextTimeTillBombs = NextTimeTillBombs;
 
 		container.GoogleConnected = GoogleConnected;
@@ -143,7 +143,7 @@ public static class SaveData
     /// <summary>
     /// A missing or unreadable file gives null, so the defaults are written and then read back.
     /// That read waits on _IsSaving, which SerializeObject sets before starting its thread, so it
-    /// sees the finished file.
+    /// sees the finished file. If that write failed too, the defaults stay in the fields.
     /// </summary>
     public static void LoadSettings()
     {
@@ -153,6 +153,10 @@ public static class SaveData
             ClearSaveData();
 
             container = DeSerializeObject();
+            if (container == null)
+            {
+                return;
+            }
         }
 
 		// Creates the key when missing so a new player reads -1 rather than the 0 that GetInt
@@ -203,11 +207,12 @@ public static class SaveData
         _IsSaving = true;
         try
         {
-            Stream stream = File.Open(FileName, FileMode.Create);
+            using (Stream stream = File.Open(FileName, FileMode.Create))
+            {
             BinaryFormatter bformatter = new BinaryFormatter();
 
             bformatter.Serialize(stream, objectToSerialize);
-            stream.Close();
+            }
         }
         catch
         { 

@@ -54,6 +54,11 @@ public static class SaveData2
             ClearSaveData();
 
             container = DeSerializeObject();
+            if (container == null)
+            {
+                // The defaults could not be written either; they stay in the fields.
+                return;
+            }
         }
 		
         NextTimeTillSpin = container.NextTimeTillSpin;
@@ -78,11 +83,12 @@ public static class SaveData2
         _IsSaving = true;
         try
         {
-            Stream stream = File.Open(FileName, FileMode.Create);
+            using (Stream stream = File.Open(FileName, FileMode.Create))
+            {
             BinaryFormatter bformatter = new BinaryFormatter();
 
             bformatter.Serialize(stream, objectToSerialize);
-            stream.Close();
+            }
         }
         catch
         {

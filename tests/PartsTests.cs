@@ -46,8 +46,25 @@ public class PartsTests
         Assert.Null(missing);
     }
 
+    /// <summary>A folder in the save file's place: it can be neither read nor written.</summary>
+    static void WithUnwritableSave(string name, Action action)
+    {
+        Game.WaitForSaves();
+        File.Delete(SaveFile(name));
+        Directory.CreateDirectory(SaveFile(name));
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Game.WaitForSaves();
+            Directory.Delete(SaveFile(name));
+        }
+    }
+
     [Fact]
-    public void SaveDataSavesLoadsAndResetsOnAMissingOrForeignFile()
+    public void SaveDataSavesLoadsAndResetsOnAMissingForeignOrUnwritableFile()
     {
         Game.NewPlayer();
         SaveData.LoadSettings();
@@ -57,14 +74,19 @@ public class PartsTests
         SaveData.DropHighScore = 1234;
         SaveData.CheckpointHighScore = 600;
         SaveData.Bombs = 40;
+        SaveData.BombRegenerationLevel = 3;
+        SaveData.JuggleHighScore = 500;
         SaveData.SaveSettings();
         Assert.Equal(50, PlayerPrefs.GetInt("BRIBEBEX_BB_DROP_MULTIPLIER"));
         SaveData.DropHighScore = 0;
         SaveData.Bombs = 0;
+        SaveData.BombRegenerationLevel = 1;
         SaveData.LoadSettings();
         Assert.Equal(1234, SaveData.DropHighScore);
         Assert.Equal(600, SaveData.CheckpointHighScore);
         Assert.Equal(40, SaveData.Bombs);
+        Assert.Equal(3, SaveData.BombRegenerationLevel);
+        Assert.Equal(500, SaveData.JuggleHighScore);
 
         SaveData2.Hash = new Hashtable();
         SaveData2.SaveSettings();
@@ -73,6 +95,11 @@ public class PartsTests
         SaveData.LoadSettings();
         Assert.Equal(-1, SaveData.DropHighScore);
         Assert.Equal(100, SaveData.Bombs);
+        Assert.Equal(-1, SaveData.JuggleHighScore);
+
+        SaveData.DropHighScore = 1234;
+        WithUnwritableSave("sav01.sav", SaveData.LoadSettings);
+        Assert.Equal(-1, SaveData.DropHighScore);
     }
 
     [Fact]
@@ -90,7 +117,7 @@ public class PartsTests
     }
 
     [Fact]
-    public void SaveData2SavesLoadsAndResetsOnAMissingOrForeignFile()
+    public void SaveData2SavesLoadsAndResetsOnAMissingForeignOrUnwritableFile()
     {
         Game.NewPlayer();
         SaveData2.LoadSettings();
@@ -109,6 +136,10 @@ public class PartsTests
         Game.WaitForSaves();
         File.WriteAllText(SaveFile("sav02.sav"), "not a save");
         SaveData2.LoadSettings();
+        Assert.Empty(SaveData2.Hash);
+
+        SaveData2.Hash = null;
+        WithUnwritableSave("sav02.sav", SaveData2.LoadSettings);
         Assert.Empty(SaveData2.Hash);
     }
 
@@ -151,6 +182,11 @@ public class PartsTests
 
         font = Label("AB", TextAlignment.Center, TextAnchor.UpperCenter);
         Assert.Equal(-0.5f, font.GetComponent<MeshFilter>().mesh.vertices[0].x, 3);
+
+        font = Label("1§2§3§4§5§6§7§8§9", TextAlignment.Left, TextAnchor.UpperLeft);
+        mesh = font.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(17 * perCharacter, mesh.vertices.Length);
+        Assert.Equal(-8f, mesh.vertices[16 * perCharacter].y - mesh.vertices[0].y, 3);
     }
 
     [Fact]

@@ -26,12 +26,16 @@ public class RollTests
     }
 
     [Fact]
-    public void ARollLandsOnTheGivenSymbols()
+    public void ARollLandsOnTheGivenSymbolsWithRowsTakenFromThePools()
     {
         Roll roll = Reel();
+        List<Queue<RollElement>> pools = (List<Queue<RollElement>>)Game.Field(roll, "_ElementPool");
+        Assert.Equal(3 * 5 - 5, pools.Sum(pool => pool.Count));
         roll.StartCoroutine(roll.RollSequence(new[] { 2, 0, 1 }));
         Assert.True(roll.Rolling);
         Assert.True(Game.RunUntil(() => !roll.Rolling, 14));
         Assert.Equal(new[] { 2, 0, 1 }, roll.GetCurrentElements(3).Select(e => e.Id).ToArray());
+        Assert.Equal(3 * 5 - 5, pools.Sum(pool => pool.Count));
+        Assert.Equal(5, UnityEngine.Object.FindObjectsOfType(typeof(RollElement)).Length);
     }
 }
