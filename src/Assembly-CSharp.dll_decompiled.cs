@@ -63,6 +63,7 @@ public class AudioManager : MonoBehaviour
         if (item.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
+            UnityEngine.Object.Destroy(item);
             return null;
         }
         item.volume = ((float) Volume) * 0.01f;
@@ -79,6 +80,7 @@ public class AudioManager : MonoBehaviour
         if (item.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
+            UnityEngine.Object.Destroy(item);
             return null;
         }
         item.volume = ((float) Volume) * 0.01f;
@@ -96,6 +98,7 @@ public class AudioManager : MonoBehaviour
         if (item.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
+            UnityEngine.Object.Destroy(item);
             return null;
         }
         item.pitch = pPitch;
@@ -113,6 +116,7 @@ public class AudioManager : MonoBehaviour
         if (item.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
+            UnityEngine.Object.Destroy(item);
             return null;
         }
         item.volume = ((float) Volume) * 0.01f;
@@ -129,6 +133,7 @@ public class AudioManager : MonoBehaviour
         if (item.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
+            UnityEngine.Object.Destroy(item);
             return null;
         }
         item.volume = ((float) Volume) * 0.01f;

@@ -581,12 +581,12 @@ public class BombManager : MonoBehaviour {
 	}
 	
 	void EndGame(bool pSucces) {
-		_FinalResult = 0;
-		_IsNewHighScore = false;
-		
 		if (_GameEnded || _IsOutOfBombs) {
 			return;
 		}
+		
+		_FinalResult = 0;
+		_IsNewHighScore = false;
 		
 		StopPowerups();
 		
@@ -655,6 +655,9 @@ public class BombManager : MonoBehaviour {
 			break;
 			case GameMode.DROP:
 				float dist0 = Mathf.Abs(_CamFollow.transform.position.y);
+				if (_CamFollow.transform.position.y > 0) {
+					dist0 = 0;
+				}
 				
 				if (MainMenu.SOCIAL_CONNECTED) {
 					if (dist0 >= 3000) {
@@ -673,9 +676,6 @@ public class BombManager : MonoBehaviour {
 					});
 				}
 				
-				if (_CamFollow.transform.position.y > 0) {
-					dist0 = 0;
-				}
 				_PostGameInfo.text = ((int)dist0) + " METERS";
 				_PostGameInfoNew._Text = ((int)dist0) + " METERS";
 				_FinalResult = (int)dist0;
