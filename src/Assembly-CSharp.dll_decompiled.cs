@@ -1,15 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class AsteroidManager : MonoBehaviour
 {
-    public AsteroidManager()
-    {
-    }
-
     private void Start()
     {
     }
@@ -26,10 +21,6 @@ public class AudioManager : MonoBehaviour
     private List<AudioSource> _AudioSources = new List<AudioSource>();
     public string AudioPath = string.Empty;
     public static int Volume = 100;
-
-    public AudioManager()
-    {
-    }
 
     public static AudioManager Instance
     {
@@ -225,10 +216,6 @@ public class CloverPurchases : MonoBehaviour
     private static bool _Initialized = false;
     private static bool _BypassPurchases = false;
     public static readonly string[] SKUS = new string[] { "full_version", "coins_1m", "coins_2m", "coins_5m" };
-
-    public CloverPurchases()
-    {
-    }
 
     public static CloverPurchases Instance
     {
@@ -498,10 +485,6 @@ public class GUIScaleHelper : MonoBehaviour
     private MeshFilter _MeshFilter;
     private float _PrevBorderSize;
     public bool updateRealtime;
-
-    public GUIScaleHelper()
-    {
-    }
 
     private void Start()
     {

@@ -7,10 +7,6 @@ public class BodyPart : MonoBehaviour
     public float _CorrectPositionTreshold = 1f;
     public float _CorrectTreshold = 90f;
 
-    public BodyPart()
-    {
-    }
-
     public event OnCollisionHandler OnCollision;
 
     private void Start()

@@ -1,6 +1,3 @@
-using System.Runtime.CompilerServices;
-using UnityEngine;
-
 namespace GooglePlayGames
 {
     public class PluginVersion
@@ -8,9 +5,5 @@ namespace GooglePlayGames
         public const int VersionInt = 2306;
         public const string VersionString = "0.9.02";
         public const long MinGmsCoreVersionCode = 4452000;
-
-        public PluginVersion()
-        {
-        }
     }
 }
