@@ -31,9 +31,9 @@ public class AudioManager : MonoBehaviour
                 ms_Instance = FindObjectOfType(typeof(AudioManager)) as AudioManager;
                 if (ms_Instance == null)
                 {
-                    GameObject obj2 = new GameObject();
-                    obj2.AddComponent("AudioManager");
-                    obj2.name = "Audio Manager";
+                    GameObject initObject = new GameObject();
+                    initObject.AddComponent("AudioManager");
+                    initObject.name = "Audio Manager";
                     ms_Instance = FindObjectOfType(typeof(AudioManager)) as AudioManager;
                 }
             }
@@ -49,91 +49,91 @@ public class AudioManager : MonoBehaviour
 
     public AudioSource PlaySound(string pName)
     {
-        AudioSource item = base.gameObject.AddComponent<AudioSource>();
-        item.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
-        if (item.clip == null)
+        AudioSource source = base.gameObject.AddComponent<AudioSource>();
+        source.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
+        if (source.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
-            UnityEngine.Object.Destroy(item);
+            UnityEngine.Object.Destroy(source);
             return null;
         }
-        item.volume = ((float) Volume) * 0.01f;
-        item.Play();
-        UnityEngine.Object.Destroy(item, item.clip.length);
-        this._AudioSources.Add(item);
-        return item;
+        source.volume = Volume * 0.01f;
+        source.Play();
+        UnityEngine.Object.Destroy(source, source.clip.length);
+        this._AudioSources.Add(source);
+        return source;
     }
 
     public AudioSource PlaySound(string pName, float pPitch)
     {
-        AudioSource item = base.gameObject.AddComponent<AudioSource>();
-        item.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
-        if (item.clip == null)
+        AudioSource source = base.gameObject.AddComponent<AudioSource>();
+        source.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
+        if (source.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
-            UnityEngine.Object.Destroy(item);
+            UnityEngine.Object.Destroy(source);
             return null;
         }
-        item.volume = ((float) Volume) * 0.01f;
-        item.pitch = pPitch;
-        item.Play();
-        UnityEngine.Object.Destroy(item, item.clip.length / pPitch);
-        this._AudioSources.Add(item);
-        return item;
+        source.volume = Volume * 0.01f;
+        source.pitch = pPitch;
+        source.Play();
+        UnityEngine.Object.Destroy(source, source.clip.length / pPitch);
+        this._AudioSources.Add(source);
+        return source;
     }
 
     public AudioSource PlaySound(string pName, float pPitch, int pVolume)
     {
-        AudioSource item = base.gameObject.AddComponent<AudioSource>();
-        item.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
-        if (item.clip == null)
+        AudioSource source = base.gameObject.AddComponent<AudioSource>();
+        source.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
+        if (source.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
-            UnityEngine.Object.Destroy(item);
+            UnityEngine.Object.Destroy(source);
             return null;
         }
-        item.pitch = pPitch;
-        item.volume = ((float) pVolume) * 0.01f;
-        item.Play();
-        UnityEngine.Object.Destroy(item, item.clip.length / pPitch);
-        this._AudioSources.Add(item);
-        return item;
+        source.pitch = pPitch;
+        source.volume = pVolume * 0.01f;
+        source.Play();
+        UnityEngine.Object.Destroy(source, source.clip.length / pPitch);
+        this._AudioSources.Add(source);
+        return source;
     }
 
     public AudioSource PlaySoundLoop(string pName)
     {
-        AudioSource item = base.gameObject.AddComponent<AudioSource>();
-        item.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
-        if (item.clip == null)
+        AudioSource source = base.gameObject.AddComponent<AudioSource>();
+        source.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
+        if (source.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
-            UnityEngine.Object.Destroy(item);
+            UnityEngine.Object.Destroy(source);
             return null;
         }
-        item.volume = ((float) Volume) * 0.01f;
-        item.loop = true;
-        item.Play();
-        this._AudioSources.Add(item);
-        return item;
+        source.volume = Volume * 0.01f;
+        source.loop = true;
+        source.Play();
+        this._AudioSources.Add(source);
+        return source;
     }
 
     public AudioSource PlaySoundWithSemitoneOffset(string pName, int pSemitoneOffset)
     {
-        AudioSource item = base.gameObject.AddComponent<AudioSource>();
-        item.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
-        if (item.clip == null)
+        AudioSource source = base.gameObject.AddComponent<AudioSource>();
+        source.clip = Resources.Load(this.AudioPath + pName) as AudioClip;
+        if (source.clip == null)
         {
             Debug.LogError("Invalid audio name: " + this.AudioPath + pName);
-            UnityEngine.Object.Destroy(item);
+            UnityEngine.Object.Destroy(source);
             return null;
         }
-        item.volume = ((float) Volume) * 0.01f;
-        float num = Mathf.Pow(1.05946f, (float) pSemitoneOffset);
-        item.pitch = num;
-        item.Play();
-        UnityEngine.Object.Destroy(item, item.clip.length / num);
-        this._AudioSources.Add(item);
-        return item;
+        source.volume = Volume * 0.01f;
+        float pitch = Mathf.Pow(1.05946f, pSemitoneOffset);
+        source.pitch = pitch;
+        source.Play();
+        UnityEngine.Object.Destroy(source, source.clip.length / pitch);
+        this._AudioSources.Add(source);
+        return source;
     }
 
     public void PlaySoundWithDelay(string pName, float pSeconds)
@@ -169,8 +169,7 @@ public class AudioManager : MonoBehaviour
     public void MuteSound(string name)
     {
         List<AudioSource> list = this._AudioSources.FindAll(delegate (AudioSource source) {
-            bool value = true;
-            return source != null && source.isPlaying == value;
+            return source != null && source.isPlaying;
         });
         foreach (AudioSource current in list)
         {
@@ -184,8 +183,7 @@ public class AudioManager : MonoBehaviour
     public void UnmuteSound(string name)
     {
         List<AudioSource> list = this._AudioSources.FindAll(delegate (AudioSource source) {
-            bool value = true;
-            return source != null && source.isPlaying == value;
+            return source != null && source.isPlaying;
         });
         foreach (AudioSource current in list)
         {
@@ -199,8 +197,7 @@ public class AudioManager : MonoBehaviour
     public void StopAllSounds()
     {
         List<AudioSource> list = this._AudioSources.FindAll(delegate (AudioSource source) {
-            bool value = true;
-            return source != null && source.isPlaying == value;
+            return source != null && source.isPlaying;
         });
         foreach (AudioSource item in list)
         {
@@ -226,9 +223,9 @@ public class CloverPurchases : MonoBehaviour
                 ms_Instance = FindObjectOfType(typeof(CloverPurchases)) as CloverPurchases;
                 if (ms_Instance == null)
                 {
-                    GameObject obj2 = new GameObject();
-                    obj2.AddComponent("CloverPurchases");
-                    obj2.name = "CloverPurchases";
+                    GameObject initObject = new GameObject();
+                    initObject.AddComponent("CloverPurchases");
+                    initObject.name = "CloverPurchases";
                     ms_Instance = FindObjectOfType(typeof(CloverPurchases)) as CloverPurchases;
                 }
             }
