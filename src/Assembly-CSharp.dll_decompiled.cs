@@ -417,14 +417,14 @@ public class GUIAspectHelper : MonoBehaviour
                 {
                     Rect rect = this._GUICamera.rect;
                     this._GUICamera.rect = new Rect(0f, 0f, 1f, 1f);
-                    Vector3 vector = this._GUICamera.ScreenToWorldPoint(new Vector3(((float) Screen.width) * this.screenposLandscape.x, ((float) Screen.height) * this.screenposLandscape.y, this._ZOffset));
-                    base.transform.position = vector + new Vector3(this.offsetLandscape.x, this.offsetLandscape.y, 0f);
+                    Vector3 worldPoint = this._GUICamera.ScreenToWorldPoint(new Vector3(Screen.width * this.screenposLandscape.x, Screen.height * this.screenposLandscape.y, this._ZOffset));
+                    base.transform.position = worldPoint + new Vector3(this.offsetLandscape.x, this.offsetLandscape.y, 0f);
                     this._GUICamera.rect = rect;
                 }
                 else
                 {
-                    Vector3 vector2 = this._GUICamera.ScreenToWorldPoint(new Vector3(((float) Screen.width) * this.screenposLandscape.x, ((float) Screen.height) * this.screenposLandscape.y, this._ZOffset));
-                    base.transform.position = vector2 + new Vector3(this.offsetLandscape.x, this.offsetLandscape.y, 0f);
+                    Vector3 worldPoint = this._GUICamera.ScreenToWorldPoint(new Vector3(Screen.width * this.screenposLandscape.x, Screen.height * this.screenposLandscape.y, this._ZOffset));
+                    base.transform.position = worldPoint + new Vector3(this.offsetLandscape.x, this.offsetLandscape.y, 0f);
                 }
                 if (this._OverrideLocalXPos)
                 {
@@ -434,37 +434,37 @@ public class GUIAspectHelper : MonoBehaviour
                 }
                 if (this._OverrideLocalYPos)
                 {
-                    Vector3 vector4 = base.transform.localPosition;
-                    vector4.y = this._OverrideLocalPos.y;
-                    base.transform.localPosition = vector4;
+                    Vector3 localPosition = base.transform.localPosition;
+                    localPosition.y = this._OverrideLocalPos.y;
+                    base.transform.localPosition = localPosition;
                 }
             }
             else
             {
                 if (this._GUICamera.rect != new Rect(0f, 0f, 1f, 1f))
                 {
-                    Rect rect2 = this._GUICamera.rect;
+                    Rect rect = this._GUICamera.rect;
                     this._GUICamera.rect = new Rect(0f, 0f, 1f, 1f);
-                    Vector3 vector5 = this._GUICamera.ScreenToWorldPoint(new Vector3(((float) Screen.width) * this.screenposPortrait.x, ((float) Screen.height) * this.screenposPortrait.y, this._ZOffset));
-                    base.transform.position = vector5 + new Vector3(this.offsetPortrait.x, this.offsetPortrait.y, 0f);
-                    this._GUICamera.rect = rect2;
+                    Vector3 worldPoint = this._GUICamera.ScreenToWorldPoint(new Vector3(Screen.width * this.screenposPortrait.x, Screen.height * this.screenposPortrait.y, this._ZOffset));
+                    base.transform.position = worldPoint + new Vector3(this.offsetPortrait.x, this.offsetPortrait.y, 0f);
+                    this._GUICamera.rect = rect;
                 }
                 else
                 {
-                    Vector3 vector6 = this._GUICamera.ScreenToWorldPoint(new Vector3(((float) Screen.width) * this.screenposPortrait.x, ((float) Screen.height) * this.screenposPortrait.y, this._ZOffset));
-                    base.transform.position = vector6 + new Vector3(this.offsetPortrait.x, this.offsetPortrait.y, 0f);
+                    Vector3 worldPoint = this._GUICamera.ScreenToWorldPoint(new Vector3(Screen.width * this.screenposPortrait.x, Screen.height * this.screenposPortrait.y, this._ZOffset));
+                    base.transform.position = worldPoint + new Vector3(this.offsetPortrait.x, this.offsetPortrait.y, 0f);
                 }
                 if (this._OverrideLocalXPos)
                 {
-                    Vector3 vector7 = base.transform.localPosition;
-                    vector7.x = this._OverrideLocalPos.x;
-                    base.transform.localPosition = vector7;
+                    Vector3 localPosition = base.transform.localPosition;
+                    localPosition.x = this._OverrideLocalPos.x;
+                    base.transform.localPosition = localPosition;
                 }
                 if (this._OverrideLocalYPos)
                 {
-                    Vector3 vector8 = base.transform.localPosition;
-                    vector8.y = this._OverrideLocalPos.y;
-                    base.transform.localPosition = vector8;
+                    Vector3 localPosition = base.transform.localPosition;
+                    localPosition.y = this._OverrideLocalPos.y;
+                    base.transform.localPosition = localPosition;
                 }
             }
         }
@@ -491,7 +491,7 @@ public class GUIScaleHelper : MonoBehaviour
 
     public void UpdateMesh()
     {
-        Vector3[] vectorArray = new Vector3[] { 
+        Vector3[] vertices = new Vector3[] { 
             new Vector3(-0.5f, 0.5f, 0f),
             new Vector3(-0.5f + (this._BorderSize / base.transform.localScale.x), 0.5f, 0f),
             new Vector3(0.5f - (this._BorderSize / base.transform.localScale.x), 0.5f, 0f),
@@ -511,11 +511,11 @@ public class GUIScaleHelper : MonoBehaviour
         };
         if (Application.isPlaying)
         {
-            this._MeshFilter.mesh.vertices = vectorArray;
+            this._MeshFilter.mesh.vertices = vertices;
         }
         else
         {
-            this._MeshFilter.sharedMesh.vertices = vectorArray;
+            this._MeshFilter.sharedMesh.vertices = vertices;
         }
     }
 }
