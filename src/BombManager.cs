@@ -177,7 +177,7 @@ public class BombManager : MonoBehaviour {
 		#endregion
 		
 		#region GOOGLE ANALYTICS
-		if ((bool)GoogleAnalytics.instance) {
+		if (GoogleAnalytics.instance) {
 			if (PlayerPrefs.GetInt("BRIBEBEX_BB_FULL", 0) == 1) {
 				GoogleAnalytics.instance.LogScreen("BB - " + GameMode.ToString() + " PREMIUM");
 			} else {
@@ -509,10 +509,10 @@ public class BombManager : MonoBehaviour {
 			case PickupType.BENNYCOINS:
 			_PickupsCollected++;
 			AudioManager.Instance.PlaySound("heightreward");
-			int x0 = PlayerPrefs.GetInt("BRIBEBEX_BB_COINS_COUNTER", _DefaultCoins);
-			int y0 = x0 + 5000;
-			PlayerPrefs.SetInt("BRIBEBEX_BB_COINS_COUNTER", y0);
-			StartCoroutine("AddBennyCoinsPickupSequence", new Vector2(x0, y0));
+			int startCoins = PlayerPrefs.GetInt("BRIBEBEX_BB_COINS_COUNTER", _DefaultCoins);
+			int targetCoins = startCoins + 5000;
+			PlayerPrefs.SetInt("BRIBEBEX_BB_COINS_COUNTER", targetCoins);
+			StartCoroutine("AddBennyCoinsPickupSequence", new Vector2(startCoins, targetCoins));
 			break;
 		}
 		if (MainMenu.SOCIAL_CONNECTED) {
@@ -796,7 +796,7 @@ public class BombManager : MonoBehaviour {
 	}
 
 	void ShareToFacebook(string linkParameter, string nameParameter, string captionParameter, string descriptionParameter, string pictureParameter, string redirectParameter){
-		if ((bool)GoogleAnalytics.instance) {
+		if (GoogleAnalytics.instance) {
 			GoogleAnalytics.instance.LogScreen("BB - FB SHARE SCORE");
 		}
 		
@@ -965,13 +965,13 @@ public class BombManager : MonoBehaviour {
 		
 		float ang = Mathf.Asin(localUp.magnitude);
 		Vector3 finalAxis = localUp.normalized * ang * 40000 * Time.deltaTime;
-		Quaternion huh = _BodyParts[5].transform.rotation * _BodyParts[5].rigidbody.inertiaTensorRotation;
-		Vector3 v01 = huh * Vector3.Scale(_BodyParts[5].rigidbody.inertiaTensor, Quaternion.Inverse(huh) * finalAxis);
+		Quaternion inertiaRotation = _BodyParts[5].transform.rotation * _BodyParts[5].rigidbody.inertiaTensorRotation;
+		Vector3 torque = inertiaRotation * Vector3.Scale(_BodyParts[5].rigidbody.inertiaTensor, Quaternion.Inverse(inertiaRotation) * finalAxis);
 		
 		if (GameMode == GameMode.CLIMB) {
-			_BodyParts[5].rigidbody.AddTorque(v01 - _BodyParts[5].rigidbody.angularVelocity * Time.deltaTime * 400f, ForceMode.Force);
+			_BodyParts[5].rigidbody.AddTorque(torque - _BodyParts[5].rigidbody.angularVelocity * Time.deltaTime * 400f, ForceMode.Force);
 		} else {
-			_BodyParts[5].rigidbody.AddTorque(v01 - _BodyParts[5].rigidbody.angularVelocity * Time.deltaTime * 200f, ForceMode.Force);
+			_BodyParts[5].rigidbody.AddTorque(torque - _BodyParts[5].rigidbody.angularVelocity * Time.deltaTime * 200f, ForceMode.Force);
 		}
 	}
 	
@@ -1216,10 +1216,6 @@ public class BombManager : MonoBehaviour {
 		
 		float t = 0;
 		
-		float blastCounter = 0;
-		float blastDelta = 0.25f;
-		int blastTimes = 20;
-		
 		bool hugeFreeFall = false;
 		
 		while (true) {
@@ -1348,11 +1344,11 @@ public class BombManager : MonoBehaviour {
 			if (index > _HeightIndexCounter) {
 				AudioManager.Instance.PlaySound("heightreward");
 				_HeightIndexCounter = index;
-				int x0 = PlayerPrefs.GetInt("BRIBEBEX_BB_COINS_COUNTER", _DefaultCoins);
-				int y0 = x0 + 100 + PlayerPrefs.GetInt("BRIBEBEX_BB_CLIMB_MULTIPLIER", 100);
-				PlayerPrefs.SetInt("BRIBEBEX_BB_COINS_COUNTER", y0);
+				int startCoins = PlayerPrefs.GetInt("BRIBEBEX_BB_COINS_COUNTER", _DefaultCoins);
+				int targetCoins = startCoins + 100 + PlayerPrefs.GetInt("BRIBEBEX_BB_CLIMB_MULTIPLIER", 100);
+				PlayerPrefs.SetInt("BRIBEBEX_BB_COINS_COUNTER", targetCoins);
 				StopCoroutine("CountCoinDisplay");
-				StartCoroutine("CountCoinDisplay", new Vector2(x0, y0));
+				StartCoroutine("CountCoinDisplay", new Vector2(startCoins, targetCoins));
 				
 				int climbMulti = 25 * (SaveData.CheckpointHighScore / 500);
 				if (25 * index > climbMulti) {
@@ -1368,11 +1364,11 @@ public class BombManager : MonoBehaviour {
 			if (index > _HeightIndexCounter) {
 				AudioManager.Instance.PlaySound("heightreward");
 				_HeightIndexCounter = index;
-				int x0 = PlayerPrefs.GetInt("BRIBEBEX_BB_COINS_COUNTER", _DefaultCoins);
-				int y0 = x0 + 100 + PlayerPrefs.GetInt("BRIBEBEX_BB_DROP_MULTIPLIER", 100);
-				PlayerPrefs.SetInt("BRIBEBEX_BB_COINS_COUNTER", y0);
+				int startCoins = PlayerPrefs.GetInt("BRIBEBEX_BB_COINS_COUNTER", _DefaultCoins);
+				int targetCoins = startCoins + 100 + PlayerPrefs.GetInt("BRIBEBEX_BB_DROP_MULTIPLIER", 100);
+				PlayerPrefs.SetInt("BRIBEBEX_BB_COINS_COUNTER", targetCoins);
 				StopCoroutine("CountCoinDisplay");
-				StartCoroutine("CountCoinDisplay", new Vector2(x0, y0));
+				StartCoroutine("CountCoinDisplay", new Vector2(startCoins, targetCoins));
 				
 				int dropMulti = 25 * (SaveData.DropHighScore / 500);
 				if (25 * index > dropMulti) {
@@ -1792,7 +1788,7 @@ public class BombManager : MonoBehaviour {
 		for (int j = 0; j < cubeCount; j++) {
 			GameObject newCube = null;
 			
-			bool spawnCylinder = Random.Range(0, 4) == 0 ? true : false;
+			bool spawnCylinder = Random.Range(0, 4) == 0;
 			
 			if (spawnCylinder) {
 				newCube = GetCylinderFromPool();
