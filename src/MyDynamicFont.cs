@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[@ExecuteInEditMode]
+[ExecuteInEditMode]
 public class MyDynamicFont : MonoBehaviour
 {
     public Font _Font;
@@ -422,7 +422,7 @@ public class MyDynamicFont : MonoBehaviour
             Vector2 uvIni = new Vector2(uv.x, uv.y + uv.height);
             Vector2 uvFw = new Vector2(uv.x, uv.y);
             Vector2 uvFh = new Vector2(uv.x + uv.width, uv.y);
-            Vector3 uvFinal = new Vector2(uv.x + uv.width, uv.y + uv.height);
+            Vector2 uvFinal = new Vector2(uv.x + uv.width, uv.y + uv.height);
             Vector2 uvHalf = new Vector2(uv.x + uv.width * 0.5f, uv.y + uv.height * 0.5f);
 
             if (characterInfo.flipped)
