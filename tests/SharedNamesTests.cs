@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class MendTests
+public class SharedNamesTests
 {
     [Fact]
     public void AClimbRewardFollowedByASaveKeepsOneMultiplierUnderOneKey()
