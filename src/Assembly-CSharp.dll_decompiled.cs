@@ -354,26 +354,17 @@ public class CloverPurchases : MonoBehaviour
 public class GUIAspectHelper : MonoBehaviour
 {
     public bool _UpdateRealtime;
-    public Vector2 offsetLandscape;
-    public Vector2 screenposLandscape;
-    public Vector2 offsetPortrait;
-    public Vector2 screenposPortrait;
+    public Vector2 offsetLandscape = Vector2.zero;
+    public Vector2 screenposLandscape = Vector2.zero;
+    public Vector2 offsetPortrait = Vector2.zero;
+    public Vector2 screenposPortrait = Vector2.zero;
     public Camera _GUICamera;
     private float _ZOffset;
     private bool _Initialized;
     public bool _OverrideLocalXPos;
     public bool _OverrideLocalYPos;
     public Vector2 _OverrideLocalPos;
-    private bool _Landscape;
-
-    public GUIAspectHelper()
-    {
-        this.offsetLandscape = Vector2.zero;
-        this.screenposLandscape = Vector2.zero;
-        this.offsetPortrait = Vector2.zero;
-        this.screenposPortrait = Vector2.zero;
-        this._Landscape = true;
-    }
+    private bool _Landscape = true;
 
     private void Initialize()
     {
